@@ -210,5 +210,86 @@ namespace dorronor.Utils
         }
     }
     #endregion circular degree values
+
+    #region attitude degree values
+    /// <summary>
+    /// pitch of an aircraft, nose down -90 to nose up +90
+    /// </summary>
+    public class SzDegreePitch : SzDegreeUnit
+    {
+        public const double Min = -90;
+        public const double Max = +90;
+
+        public SzDegreePitch() { }
+
+        public override double Minimum
+        { get { return Min; } }
+        public override double Maximum
+        { get { return Max; } }
+
+        /// <summary>
+        /// normalize to default double degree ranges
+        /// </summary>
+        /// <param name="pIn"></param>
+        /// <returns></returns>
+        public static double Normalize(double pIn)
+        {
+            SzDegreePitch val = new SzDegreePitch();
+            val.NormalizeValue = pIn;
+            return val.Value;
+        }
+    }
+
+    /// <summary>
+    /// bank of an aircraft, -180 to +180: the range and wrapping of a longitude
+    /// </summary>
+    public class SzDegreeBank : SzDegreeLongitude
+    {
+    }
+    #endregion attitude degree values
     #endregion degree value
+
+    #region positions
+    /// <summary>
+    /// a point on the earth, in degrees
+    /// </summary>
+    public class LatLon
+    {
+        public LatLon(double pLatitude, double pLongitude)
+        {
+            Latitude = pLatitude;
+            Longitude = pLongitude;
+        }
+
+        public double Latitude { get; private set; }
+        public double Longitude { get; private set; }
+    }
+
+    /// <summary>
+    /// absolute position and attitude: degrees, altitude in feet
+    /// </summary>
+    public class PosAbs
+    {
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+        public double Altitude { get; set; }
+        public double Heading { get; set; }
+        public double Pitch { get; set; }
+        public double Bank { get; set; }
+    }
+
+    /// <summary>
+    /// one PosAbs relative to another: distance in feet along DistanceHeading (relative to the
+    /// start heading), and the differences of attitude and altitude
+    /// </summary>
+    public class PosAbsRelative
+    {
+        public double DistanceInFt { get; set; }
+        public double DistanceHeading { get; set; }
+        public double DiffHeading { get; set; }
+        public double DiffPitch { get; set; }
+        public double DiffBank { get; set; }
+        public double DiffAltutideInFt { get; set; }
+    }
+    #endregion positions
 }
