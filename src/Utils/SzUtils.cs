@@ -658,9 +658,11 @@ namespace dorronor.Utils
                 oLatHem = "N";
             string outLatString;
             Int32 latDegs = (Int32)(Math.Abs(inLat));
-            // Minutes rounded to 2 decimals: 48.8566 gives N48*51.40'. A fraction near a full
-            // degree can round to 60.00 without a carry into the degrees.
+            // Minutes rounded to 2 decimals: 48.8566 gives N48*51.40'. Minutes that round to 60.00
+            // carry into the degrees.
             Double latMins = Math.Round((Math.Abs(inLat) - latDegs) * 60, 2);
+            if (latMins >= 60)
+            { latDegs++; latMins -= 60; }
             outLatString = oLatHem + latDegs.ToString(_latLonFormatProvider) + _latLonDegreeChar + (latMins).ToString("00.00", _latLonFormatProvider) + "'";
             return outLatString;
         }
@@ -675,6 +677,8 @@ namespace dorronor.Utils
             string outLongString;
             Int32 lonDegs = (Int32)(Math.Abs(inLon));
             Double lonMins = Math.Round((Math.Abs(inLon) - lonDegs) * 60, 2);
+            if (lonMins >= 60)
+            { lonDegs++; lonMins -= 60; }
             outLongString = oLatHem + lonDegs.ToString(_latLonFormatProvider) + _latLonDegreeChar + (lonMins).ToString("00.00", _latLonFormatProvider) + "'";
             return outLongString;
         }
@@ -694,6 +698,10 @@ namespace dorronor.Utils
             Double lat_sec1 = (Math.Abs(inLat) - lat_deg) * 60;
             lat_min = (Int32)(Math.Abs(lat_sec1));
             Double lat_sec2 = Math.Round((Math.Abs(lat_sec1) - lat_min) * 60, 4);
+            if (lat_sec2 >= 60)
+            { lat_min++; lat_sec2 -= 60; }
+            if (lat_min >= 60)
+            { lat_deg++; lat_min -= 60; }
             // D3 pads degrees to three digits, so latitude prints as N048* 51' 23.7600".
             outLatString = oLatHem + lat_deg.ToString("D3", _latLonFormatProvider) + _latLonDegreeChar + " " + lat_min.ToString("D2", _latLonFormatProvider) + "' "
                 + lat_sec2.ToString("00.0000", _latLonFormatProvider) + @"""";
@@ -713,8 +721,12 @@ namespace dorronor.Utils
             Double lon_sec1 = (Math.Abs(inLon) - lon_deg) * 60;
             lon_min = (Int32)(Math.Abs(lon_sec1));
             Double lon_sec2 = Math.Round((Math.Abs(lon_sec1) - lon_min) * 60, 4);
-            // Seconds are rounded to 4 decimals and, as with minutes, a value of 60.0000 is not
-            // carried into the minutes.
+            // Seconds are rounded to 4 decimals; 60.0000 seconds carry into the minutes, and 60
+            // minutes into the degrees.
+            if (lon_sec2 >= 60)
+            { lon_min++; lon_sec2 -= 60; }
+            if (lon_min >= 60)
+            { lon_deg++; lon_min -= 60; }
             outLongString = oLatHem + lon_deg.ToString("D3", _latLonFormatProvider) + _latLonDegreeChar + " " + lon_min.ToString("D2", _latLonFormatProvider) + "' "
                 + lon_sec2.ToString("00.0000", _latLonFormatProvider) + @"""";
             return outLongString;

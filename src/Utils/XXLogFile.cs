@@ -27,13 +27,12 @@ namespace dorronor.Utils
             if (!IsActive)
                 return;
 
-            TimeSpan stopTime = DateTime.Now.TimeOfDay;
+            // Date and time together, so an entry logged after midnight counts on from the first.
+            TimeSpan stopTime = new TimeSpan(DateTime.UtcNow.Ticks);
             // A zero start time marks "not yet started"; the first call sets it to the current
-            // time of day.
+            // time.
             if (_startTime == new TimeSpan(0)) _startTime = stopTime;
 
-            // Uses time of day only, so logging across midnight gives a negative delta, for
-            // example 23:59:59.900 to 00:00:00.100 gives about -86399800.
             int deltaTime = (int)(stopTime.TotalMilliseconds - _startTime.TotalMilliseconds);
             string entry = deltaTime.ToString() + "(ms): " + logEntry;
             _log.Add(entry);
