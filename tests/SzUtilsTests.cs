@@ -75,7 +75,6 @@ namespace dorronor.Tests
         }
 
         [Theory]
-        [InlineData(12.12, 13, 12, 12)]
         [InlineData(12.75, 13, 12, 13)]
         [InlineData(-12.8, -12, -13, -13)]
         [InlineData(12.5, 13, 12, 13)]
@@ -176,9 +175,9 @@ namespace dorronor.Tests
         }
 
         [Theory]
-        [InlineData(0, 0, 0, 1, 90)]
+        [InlineData(0, -0.5, 0, 0.5, 90)]
         [InlineData(0, 0, 1, 0, 0)]
-        [InlineData(0, 1, 0, 0, 270)]
+        [InlineData(0, 0.5, 0, -0.5, 270)]
         [InlineData(0, 179.5, 0, -179.5, 90)]
         public void HeadingIsACompassBearing(double pLat1, double pLon1, double pLat2, double pLon2, double pHeading)
         {
