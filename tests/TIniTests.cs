@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using dorronor.TIniFile;
 using Xunit;
@@ -109,7 +110,25 @@ namespace dorronor.Tests
         {
             Assert.Equal("a=1", TIni.CleanCFGString(" a=1 // x "));
             Assert.Equal("b = 2", TIni.CleanCFGString("\tb = 2 "));
-            Assert.Equal(System.Globalization.CultureInfo.InstalledUICulture.NumberFormat.NumberDecimalSeparator, TIni.getDecimalSep());
+        }
+
+        [Fact]
+        public void ReadFloatAndgetDecimalSepFollowTheCurrentCulture()
+        {
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            bool dot = CultureInfo.InstalledUICulture.NumberFormat.NumberDecimalSeparator == ".";
+            CultureInfo.CurrentCulture = new CultureInfo(dot ? "de-DE" : "en-US");
+            try
+            {
+                _ini.WriteValue("Main", "Ratio", "1.5");
+                Assert.Equal(1.5, _ini.ReadFloat("Main", "Ratio", 0));
+                Assert.Equal(2.5, _ini.ReadFloat("Main", "Missing", 2.5));
+                Assert.Equal(dot ? "," : ".", TIni.getDecimalSep());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
         }
 
         [Fact]

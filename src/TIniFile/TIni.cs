@@ -181,13 +181,12 @@ namespace dorronor.TIniFile
             try
             {
                 System.Globalization.NumberFormatInfo numberFormatInfo = null;
-                // Uses the installed UI culture, while double.Parse uses the current thread
-                // culture; the two can differ.
-                System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InstalledUICulture;
+                // Uses the current culture, as the default's ToString and double.Parse do.
+                System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.CurrentCulture;
                 numberFormatInfo = ci.NumberFormat;
 
-                // After this first replacement no "." is left, so the next line only matters when
-                // the separator itself is ".".
+                // After this first replacement no "." is left unless the separator is ".", so the
+                // next line, with the same separator, changes nothing.
                 outStr = outStr.Replace(".", numberFormatInfo.NumberDecimalSeparator);
                 outStr = outStr.Replace(".", getDecimalSep());
                 outDouble = double.Parse(outStr);
@@ -268,7 +267,7 @@ namespace dorronor.TIniFile
         public static string getDecimalSep()
         {
             System.Globalization.NumberFormatInfo numberFormatInfo = null;
-            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InstalledUICulture;
+            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.CurrentCulture;
             numberFormatInfo = ci.NumberFormat;
             return numberFormatInfo.NumberDecimalSeparator;
         }
