@@ -134,6 +134,7 @@ namespace dorronor.Tests
         {
             Assert.Equal(new[] { "a", "b \"c\" d", "e" }, SzUtils.SplitStringBySpaceQuoted("  a \"b \"\"c\"\" d\" e"));
             Assert.Equal(new[] { "say \"hi\"", "x" }, SzUtils.SplitStringByTabOrSpace(SzUtils.QuoteString("say \"hi\"") + " x"));
+            Assert.Equal(new[] { "\"a", "", "x" }, SzUtils.SplitStringBySpaceQuoted(SzUtils.QuoteString("\"a") + " " + SzUtils.QuoteString("") + " x"));
             Assert.Equal(new[] { "a b", "\"c\"", "" }, SzUtils.SplitStringByTabOrSpace("a b\t\"c\"\t"));
         }
 

@@ -349,8 +349,9 @@ namespace dorronor.Utils
         {
             List<string> theArray = new List<string>();
 
-            // An empty trim array trims all whitespace. Tabs stand in for escaped quotes while
-            // parsing, so a tab already in the input also comes back as a quote.
+            // An empty trim array trims all whitespace; between tokens only spaces are trimmed.
+            // Tabs stand in for escaped quotes while parsing, so a tab already in the input also
+            // comes back as a quote.
             string searchString = inString.TrimStart(new char[] { }).Replace("\"\"", "\t"); // remember escaped quote for later recover
             char[] seps = new char[1];
             while (searchString != string.Empty)
@@ -361,6 +362,19 @@ namespace dorronor.Utils
                     seps[0] = '"';
                     searchString = searchString.Remove(0, 1);
                 }
+                else if (searchString.StartsWith("\t"))
+                {
+                    // The opening quote was taken with the quote after it as an escaped quote. A
+                    // quote left after the tabs is the real opening one; else the token ends here.
+                    int tabs = searchString.Length - searchString.TrimStart('\t').Length;
+                    if (searchString.Substring(tabs).StartsWith("\""))
+                    {
+                        seps[0] = '"';
+                        searchString = searchString.Remove(tabs, 1);
+                    }
+                    else
+                        searchString = searchString.Remove(0, 1);
+                }
 
                 // Limit 2 splits only at the first separator, keeping the rest for the next pass.
                 string[] splittedString = searchString.Split(seps, 2);
@@ -368,7 +382,7 @@ namespace dorronor.Utils
 
                 // prepare next steps
                 if (splittedString.Length > 1)
-                    searchString = splittedString[1].TrimStart(new char[] { });
+                    searchString = splittedString[1].TrimStart(' ');
                 else
                     searchString = string.Empty;
             }
