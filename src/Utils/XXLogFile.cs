@@ -54,8 +54,10 @@ namespace dorronor.Utils
                 info.UseShellExecute = true;
                 try
                 {
-                    Process process = System.Diagnostics.Process.Start(info);
-                    process.WaitForExit();
+                    using (Process process = System.Diagnostics.Process.Start(info))
+                    {
+                        process.WaitForExit();
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -136,10 +136,12 @@ namespace dorronor.Utils
             Assembly a = Assembly.GetAssembly(pType);
             // The resource name is resolved in the namespace of pType; a missing resource gives a
             // null stream, and the StreamReader constructor then throws.
-            Stream s = a.GetManifestResourceStream(pType, pXmlSchemaName);
-            StreamReader sr = new StreamReader(s);
-            XmlSchema schema = XmlSchema.Read(s, pValidationEventHandler);
-            return schema;
+            using (Stream s = a.GetManifestResourceStream(pType, pXmlSchemaName))
+            using (StreamReader sr = new StreamReader(s))
+            {
+                XmlSchema schema = XmlSchema.Read(s, pValidationEventHandler);
+                return schema;
+            }
         }
     }
 }
