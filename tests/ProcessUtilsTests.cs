@@ -33,6 +33,8 @@ namespace dorronor.Tests
             {
                 first.Kill();
                 second.Kill();
+                first.WaitForExit();
+                second.WaitForExit();
             }
         }
 
@@ -73,6 +75,7 @@ namespace dorronor.Tests
             finally
             {
                 sleep.Kill();
+                sleep.WaitForExit();
             }
         }
     }
