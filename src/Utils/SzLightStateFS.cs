@@ -43,7 +43,7 @@ namespace dorronor.Utils
             // whenever a light is switched off.
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 0);
+                    _fsLightFlags |= (1 << 0);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 0);
             }
@@ -53,7 +53,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 1)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 1);
+                    _fsLightFlags |= (1 << 1);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 1);
             }
@@ -63,7 +63,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 2)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 2);
+                    _fsLightFlags |= (1 << 2);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 2);
             }
@@ -73,7 +73,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 3)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 3);
+                    _fsLightFlags |= (1 << 3);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 3);
             }
@@ -83,7 +83,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 4)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 4);
+                    _fsLightFlags |= (1 << 4);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 4);
             }
@@ -93,7 +93,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 5)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 5);
+                    _fsLightFlags |= (1 << 5);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 5);
             }
@@ -103,7 +103,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 6)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 6);
+                    _fsLightFlags |= (1 << 6);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 6);
             }
@@ -113,7 +113,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 7)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 7);
+                    _fsLightFlags |= (1 << 7);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 7);
             }
@@ -123,7 +123,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 8)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 8);
+                    _fsLightFlags |= (1 << 8);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 8);
             }
@@ -133,7 +133,7 @@ namespace dorronor.Utils
             get { return (_fsLightFlags & (1 << 9)) != 0; }
             set {
                 if (value)
-                    _fsLightFlags |= (int)(1 << 9);
+                    _fsLightFlags |= (1 << 9);
                 else
                     _fsLightFlags &= 0xFFFF & ~(1 << 9);
             }
