@@ -48,11 +48,11 @@ namespace dorronor.Utils
         /// </summary>
         public double GetDiffTo(double pCompVal)
         {
-            double valSouth = SrewAbove(pCompVal, Value);
-            double valDiff1 = valSouth - Value; // we are before the other one
+            double valAbove = LiftAbove(pCompVal, Value);
+            double valDiff1 = valAbove - Value; // we are before the other one
 
-            valSouth = SrewAbove(Value, pCompVal);
-            double valDiff2 = valSouth - pCompVal; // the other one is before us
+            valAbove = LiftAbove(Value, pCompVal);
+            double valDiff2 = valAbove - pCompVal; // the other one is before us
 
             // A tie at half a turn picks the negative direction.
             double valDiff = valDiff1 < valDiff2 ? valDiff1 : -valDiff2; // who is lower in circle is closer
@@ -75,7 +75,7 @@ namespace dorronor.Utils
         /// <summary>
         /// Lifts pIn by whole turns to the first value at or above pComp, within one turn of it.
         /// </summary>
-        private double SrewAbove(double pIn, double pComp)
+        private double LiftAbove(double pIn, double pComp)
         {
             double retVal = pIn;
             while (retVal < pComp) retVal += Circular;
