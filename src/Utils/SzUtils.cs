@@ -589,36 +589,36 @@ namespace dorronor.Utils
         public static PosAbs GCAddPosAbsRelative(PosAbs pPosStart, PosAbsRelative pPosDiff)
         {
             // a heading change needs to be calculated first
-            LatLon pNewLatLon = GCAddDistanceInFeet(pPosStart.Latitude, pPosStart.Longitude, pPosDiff.DistanceInFt, SzDegreeHeading.Normalize(pPosStart.Heading + pPosDiff.DistanceHeading));
+            LatLon newLatLon = GCAddDistanceInFeet(pPosStart.Latitude, pPosStart.Longitude, pPosDiff.DistanceInFt, SzDegreeHeading.Normalize(pPosStart.Heading + pPosDiff.DistanceHeading));
 
-            PosAbs pRetPosAbs = new PosAbs()
+            PosAbs retPosAbs = new PosAbs()
             {
-                Latitude = pNewLatLon.Latitude,
-                Longitude = pNewLatLon.Longitude,
+                Latitude = newLatLon.Latitude,
+                Longitude = newLatLon.Longitude,
                 Heading = SzDegreeHeading.Normalize(pPosStart.Heading + pPosDiff.DiffHeading),
                 Pitch = SzDegreePitch.Normalize(pPosStart.Pitch + pPosDiff.DiffPitch),
                 Bank = SzDegreeBank.Normalize(pPosStart.Bank + pPosDiff.DiffBank),
                 Altitude = pPosStart.Altitude + pPosDiff.DiffAltutideInFt
             };
-            return pRetPosAbs;
+            return retPosAbs;
         }
         public static PosAbsRelative GCGetDiffPosAbs(PosAbs pPosStart, PosAbs pPosEnd)
         {
-            PosAbsRelative pRetPosAbsRelativ = new PosAbsRelative();
+            PosAbsRelative retPosAbsRelative = new PosAbsRelative();
             // Distance is symmetric, so the swapped argument order has no effect.
-            pRetPosAbsRelativ.DistanceInFt = GCDistanceInFeet(pPosEnd.Latitude, pPosEnd.Longitude, pPosStart.Latitude, pPosStart.Longitude);
+            retPosAbsRelative.DistanceInFt = GCDistanceInFeet(pPosEnd.Latitude, pPosEnd.Longitude, pPosStart.Latitude, pPosStart.Longitude);
 
             // distance heading, we need to calculate from start heading
             double newH = GCHeading(pPosStart.Latitude, pPosStart.Longitude, pPosEnd.Latitude, pPosEnd.Longitude);
             // Stored relative to the start heading, which is the form GCAddPosAbsRelative expects
             // back.
-            pRetPosAbsRelativ.DistanceHeading = SzDegreeHeading.Normalize(newH - pPosStart.Heading);
+            retPosAbsRelative.DistanceHeading = SzDegreeHeading.Normalize(newH - pPosStart.Heading);
 
-            pRetPosAbsRelativ.DiffHeading = SzDegreeHeading.Normalize(pPosEnd.Heading - pPosStart.Heading);
-            pRetPosAbsRelativ.DiffAltutideInFt = pPosEnd.Altitude - pPosStart.Altitude;
-            pRetPosAbsRelativ.DiffPitch = SzDegreePitch.Normalize(pPosEnd.Pitch - pPosStart.Pitch);
-            pRetPosAbsRelativ.DiffBank = SzDegreeBank.Normalize(pPosEnd.Bank - pPosStart.Bank);
-            return pRetPosAbsRelativ;
+            retPosAbsRelative.DiffHeading = SzDegreeHeading.Normalize(pPosEnd.Heading - pPosStart.Heading);
+            retPosAbsRelative.DiffAltutideInFt = pPosEnd.Altitude - pPosStart.Altitude;
+            retPosAbsRelative.DiffPitch = SzDegreePitch.Normalize(pPosEnd.Pitch - pPosStart.Pitch);
+            retPosAbsRelative.DiffBank = SzDegreeBank.Normalize(pPosEnd.Bank - pPosStart.Bank);
+            return retPosAbsRelative;
         }
 
         static double FlipHeading(double heading)
@@ -683,17 +683,17 @@ namespace dorronor.Utils
 
         public static string lonFltToStrDegMin(Double inLon)
         {
-            string oLatHem;
+            string oLonHem;
             if (inLon < 0)
-                oLatHem = "W";
+                oLonHem = "W";
             else
-                oLatHem = "E";
+                oLonHem = "E";
             string outLongString;
             Int32 lonDegs = (Int32)(Math.Abs(inLon));
             Double lonMins = Math.Round((Math.Abs(inLon) - lonDegs) * 60, 2);
             if (lonMins >= 60)
             { lonDegs++; lonMins -= 60; }
-            outLongString = oLatHem + lonDegs.ToString(_latLonFormatProvider) + _latLonDegreeChar + (lonMins).ToString("00.00", _latLonFormatProvider) + "'";
+            outLongString = oLonHem + lonDegs.ToString(_latLonFormatProvider) + _latLonDegreeChar + (lonMins).ToString("00.00", _latLonFormatProvider) + "'";
             return outLongString;
         }
 
@@ -707,42 +707,40 @@ namespace dorronor.Utils
             string outLatString;
             Int32 lat_deg = (Int32)(Math.Abs(inLat));
             Int32 lat_min;
-            // Despite the name this holds decimal minutes; the whole minutes are cut off next and
-            // the remainder becomes seconds.
-            Double lat_sec1 = (Math.Abs(inLat) - lat_deg) * 60;
-            lat_min = (Int32)(Math.Abs(lat_sec1));
-            Double lat_sec2 = Math.Round((Math.Abs(lat_sec1) - lat_min) * 60, 4);
-            if (lat_sec2 >= 60)
-            { lat_min++; lat_sec2 -= 60; }
+            Double lat_decMin = (Math.Abs(inLat) - lat_deg) * 60;
+            lat_min = (Int32)(Math.Abs(lat_decMin));
+            Double lat_sec = Math.Round((Math.Abs(lat_decMin) - lat_min) * 60, 4);
+            if (lat_sec >= 60)
+            { lat_min++; lat_sec -= 60; }
             if (lat_min >= 60)
             { lat_deg++; lat_min -= 60; }
             // D3 pads degrees to three digits, so latitude prints as N048* 51' 23.7600".
             outLatString = oLatHem + lat_deg.ToString("D3", _latLonFormatProvider) + _latLonDegreeChar + " " + lat_min.ToString("D2", _latLonFormatProvider) + "' "
-                + lat_sec2.ToString("00.0000", _latLonFormatProvider) + @"""";
+                + lat_sec.ToString("00.0000", _latLonFormatProvider) + @"""";
             return outLatString;
         }
 
         public static string lonFltToStrDegMinSec(Double inLon)
         {
-            string oLatHem;
+            string oLonHem;
             if (inLon < 0)
-                oLatHem = "W";
+                oLonHem = "W";
             else
-                oLatHem = "E";
+                oLonHem = "E";
             string outLongString;
             Int32 lon_deg = (Int32)(Math.Abs(inLon));
             Int32 lon_min;
-            Double lon_sec1 = (Math.Abs(inLon) - lon_deg) * 60;
-            lon_min = (Int32)(Math.Abs(lon_sec1));
-            Double lon_sec2 = Math.Round((Math.Abs(lon_sec1) - lon_min) * 60, 4);
+            Double lon_decMin = (Math.Abs(inLon) - lon_deg) * 60;
+            lon_min = (Int32)(Math.Abs(lon_decMin));
+            Double lon_sec = Math.Round((Math.Abs(lon_decMin) - lon_min) * 60, 4);
             // Seconds are rounded to 4 decimals; 60.0000 seconds carry into the minutes, and 60
             // minutes into the degrees.
-            if (lon_sec2 >= 60)
-            { lon_min++; lon_sec2 -= 60; }
+            if (lon_sec >= 60)
+            { lon_min++; lon_sec -= 60; }
             if (lon_min >= 60)
             { lon_deg++; lon_min -= 60; }
-            outLongString = oLatHem + lon_deg.ToString("D3", _latLonFormatProvider) + _latLonDegreeChar + " " + lon_min.ToString("D2", _latLonFormatProvider) + "' "
-                + lon_sec2.ToString("00.0000", _latLonFormatProvider) + @"""";
+            outLongString = oLonHem + lon_deg.ToString("D3", _latLonFormatProvider) + _latLonDegreeChar + " " + lon_min.ToString("D2", _latLonFormatProvider) + "' "
+                + lon_sec.ToString("00.0000", _latLonFormatProvider) + @"""";
             return outLongString;
         }
 
