@@ -624,7 +624,7 @@ namespace dorronor.Utils
         static double FlipHeading(double heading)
         {
             // Mirrors a heading: 90 becomes 270, and 0 stays 0 after normalization.
-            return SzDegreeHeading.Normalize(360 - heading);
+            return SzDegreeHeading.Normalize(SzDegreeHeading.Max - heading);
         }
 
         /// <summary>
