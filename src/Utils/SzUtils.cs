@@ -623,7 +623,7 @@ namespace dorronor.Utils
 
         static double FlipHeading(double heading)
         {
-            // Mirrors a heading: 90 becomes 270, and 0 stays 0 after normalization.
+            // Mirrors a heading: 90 becomes 270, and 0 becomes 360, which Normalize keeps.
             return SzDegreeHeading.Normalize(SzDegreeHeading.Max - heading);
         }
 
