@@ -180,14 +180,7 @@ namespace dorronor.TIniFile
             double outDouble;
             try
             {
-                System.Globalization.NumberFormatInfo numberFormatInfo = null;
                 // Uses the current culture, as the default's ToString and double.Parse do.
-                System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.CurrentCulture;
-                numberFormatInfo = ci.NumberFormat;
-
-                // After this first replacement no "." is left unless the separator is ".", so the
-                // next line, with the same separator, changes nothing.
-                outStr = outStr.Replace(".", numberFormatInfo.NumberDecimalSeparator);
                 outStr = outStr.Replace(".", getDecimalSep());
                 outDouble = double.Parse(outStr);
             }
@@ -251,14 +244,12 @@ namespace dorronor.TIniFile
         /// </summary>
         private string z_GetString(string pSection, string pKey, string pDefault)
         {
-            string returnStr = pDefault;
             // A fresh buffer for each call, sized by BufferLen; bytesCount excludes the final
             // terminator.
             byte[] rtnBytes = new byte[this.li_BufferLen];
             int bytesCount = GetPrivateProfileString(pSection, pKey, pDefault, rtnBytes, this.li_BufferLen, this.ls_IniFilename);
             // Bytes are decoded as code page 1252 whatever the file's actual encoding is.
-            returnStr = Encoding.GetEncoding(1252).GetString(rtnBytes, 0, bytesCount).TrimEnd('\0');
-            return (returnStr);
+            return Encoding.GetEncoding(1252).GetString(rtnBytes, 0, bytesCount).TrimEnd('\0');
         }
 
         /// <summary>
@@ -266,10 +257,7 @@ namespace dorronor.TIniFile
         /// </summary>
         public static string getDecimalSep()
         {
-            System.Globalization.NumberFormatInfo numberFormatInfo = null;
-            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.CurrentCulture;
-            numberFormatInfo = ci.NumberFormat;
-            return numberFormatInfo.NumberDecimalSeparator;
+            return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         }
 
         /// <summary>
